@@ -150,7 +150,7 @@ public class ProceduralLevelGenerator : MonoBehaviour
 				index ++;
 				
 				// Clamps the run so it never writes into the end section.
-				if (index > LevelLength - EndPlatformLength)
+				if (index >= LevelLength - EndPlatformLength)
 				{
 					index = LevelLength - EndPlatformLength;
 					break;
