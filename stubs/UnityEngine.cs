@@ -453,14 +453,15 @@ namespace UnityEngine
 			builders[name]();
 		}
 
-		internal static IEnumerable<Collider> Colliders() => scene.SelectMany(o => o.components).OfType<Collider>();
+		static IEnumerable<Component> Components() => scene.SelectMany(o => o.components);
+		internal static IEnumerable<Collider> Colliders() => Components().OfType<Collider>();
 
 		// Start and Main for the newcomers, bodies, Update, due coroutines, OnGUI; then destruction and a level to load.
 		public static void Frame()
 		{
 			Time.deltaTime = Step * Time.timeScale;
 			Time.time += Time.deltaTime;
-			List<MonoBehaviour> behaviours = scene.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+			List<MonoBehaviour> behaviours = Components().OfType<MonoBehaviour>().ToList();
 			foreach (MonoBehaviour b in behaviours.Where(b => !b.started))
 			{
 				b.started = true;
@@ -493,7 +494,7 @@ namespace UnityEngine
 		// Each body moves by its velocity and sends OnTriggerEnter when its collider comes to overlap another.
 		static void MoveBodies()
 		{
-			foreach (Rigidbody body in scene.SelectMany(o => o.components).OfType<Rigidbody>().ToList())
+			foreach (Rigidbody body in Components().OfType<Rigidbody>().ToList())
 			{
 				body.transform.position += body.velocity * Time.deltaTime;
 				Collider mine = body.GetComponent<Collider>();

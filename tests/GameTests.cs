@@ -9,6 +9,7 @@ using Xunit;
 public class GameTests
 {
 	static IEnumerable<GameObject> Named(string name) => Engine.scene.Where(o => o.name == name);
+	static ProceduralLevelGenerator Generator() => Named("Level").Single().GetComponent<ProceduralLevelGenerator>();
 	static bool Drawn(string text) => GUI.drawn.Any(d => d.text == text);
 
 	static GameObject Map(int length)
@@ -65,7 +66,7 @@ public class GameTests
 		for (int level = 0; level < 20; level++)
 		{
 			Engine.Load("map");
-			ProceduralLevelGenerator generator = Named("Level").Single().GetComponent<ProceduralLevelGenerator>();
+			ProceduralLevelGenerator generator = Generator();
 			generator.OddsOfMonsterExistence = 1;
 			generator.OddsOfHealthPickupExistence = 1;
 			Engine.Frame();
@@ -125,7 +126,7 @@ public class GameTests
 	public void Hero_LosesHealthOnMonstersAndGainsItOnPickups()
 	{
 		GameObject hero = Map(20);
-		ProceduralLevelGenerator generator = Named("Level").Single().GetComponent<ProceduralLevelGenerator>();
+		ProceduralLevelGenerator generator = Generator();
 		GameObject monster = Put(generator.Monster, hero.transform.position.x + 3, 0.1f);
 		Program.Run(0.5f);
 		Assert.True(monster == null && Drawn("Health: 2"));
@@ -146,7 +147,7 @@ public class GameTests
 		GameObject bullet = Named("Bullet").Single();
 		Assert.Same(hero.transform, bullet.transform.parent);
 
-		Transform template = Named("Level").Single().GetComponent<ProceduralLevelGenerator>().Monster;
+		Transform template = Generator().Monster;
 		GameObject monster = Put(template, hero.transform.position.x + 8, 0.1f);
 		Program.Run(0.5f);
 		Assert.True(monster == null && bullet == null && Drawn("Health: 3"));
@@ -157,7 +158,7 @@ public class GameTests
 	public void Monsters_MoveOnlyWithOnePlayerInRange()
 	{
 		GameObject hero = Map(20);
-		Transform template = Named("Level").Single().GetComponent<ProceduralLevelGenerator>().Monster;
+		Transform template = Generator().Monster;
 		GameObject near = Put(template, 12, 0.1f), far = Put(template, 60, 0.1f);
 		Program.Run(0.2f);
 		Assert.NotEqual(12, near.transform.position.x);
@@ -218,7 +219,7 @@ public class GameTests
 	public void Particles_StopEmittingAfterTheirTime()
 	{
 		Map(20);
-		MonsterController monster = Named("Level").Single().GetComponent<ProceduralLevelGenerator>().Monster.GetComponent<MonsterController>();
+		MonsterController monster = Generator().Monster.GetComponent<MonsterController>();
 		ParticleEmitter shot = Put(monster.DeathEffectShot, 0, 0).GetComponent<ParticleEmitter>();
 		ParticleEmitter touched = Put(monster.DeathEffectTouched, 0, 0).GetComponent<ParticleEmitter>();
 		Program.Run(0.06f);
