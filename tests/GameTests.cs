@@ -188,8 +188,10 @@ public class GameTests
 		Assert.True(Drawn("Completed!"));
 		Assert.Equal(1, PlayerPrefs.GetInt("completed0"));
 		Assert.InRange(PlayerPrefs.GetInt("distance0"), 115, 125);
+		Program.Click("paused"); // a pause on the win screen ends with the screen's own button
 		Program.Click("Next map");
 		Assert.Equal(1, PlayerPrefs.GetInt("index_map"));
+		Assert.Equal(1, Time.timeScale);
 		Assert.Single(Named("Menu"));
 
 		// On a completed map a death keeps the best distance as it is.

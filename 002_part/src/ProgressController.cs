@@ -201,10 +201,12 @@ public class ProgressController : MonoBehaviour
 			{
 				// Moves the stored map index forward before returning to the menu.
 				PlayerPrefs.SetInt("index_map", index_map+1); // даём переменной проигранной карты увеличиться на один и загружаем уровень выбора карты
+				Time.timeScale = 1; // a pause on this screen must not carry over
 				Application.LoadLevel("menu");
 			}
 			if(GUI.Button(new Rect(Screen.width/2.55f, Screen.height/1.608f, Screen.width/4.65f, Screen.height/13),"Menu", button))
 			{
+				Time.timeScale = 1;
 				Application.LoadLevel("menu");
 			}
 
@@ -228,10 +230,12 @@ public class ProgressController : MonoBehaviour
 			if(GUI.Button(new Rect(Screen.width/2.55f, Screen.height/1.9f, Screen.width/4.65f, Screen.height/13),"Restart", button))
 			{
 				AdmobAd.Instance().LoadInterstitialAd(false);
+				Time.timeScale = 1;
 				Application.LoadLevel("map");
 			}
 			if(GUI.Button(new Rect(Screen.width/2.55f, Screen.height/1.608f, Screen.width/4.65f, Screen.height/13),"Menu", button))
 			{
+				Time.timeScale = 1;
 				Application.LoadLevel("menu");
 			}
 		}
