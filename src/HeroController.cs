@@ -10,7 +10,7 @@ public class HeroController : MonoBehaviour
 	private bool fire = false; //выстрел
 	private float timer_fire; //таймер выстрела
 
-	private Vector2 Acc; // Позиция тача
+	private Vector2 touchPosition; // Позиция тача
 	
 	// стили кнопок
 	public GUIStyle fire_button;
@@ -30,11 +30,11 @@ public class HeroController : MonoBehaviour
 		{
 			for (var i = 0; i < Input.touchCount; i++) //выполняем до тех пор, пока i меньше количества тачей
 			{
-				Acc = Input.GetTouch(i).position; // координаты тача по кординатам экрана по горизонтали и вертикали
+				touchPosition = Input.GetTouch(i).position; // координаты тача по кординатам экрана по горизонтали и вертикали
 				
 				// Only touches left of one seventh of the width and below Screen.height/1.6 fire;
 				// at 1080 px wide that is x < 154 (integer division).
-				if(Acc.x < Screen.width/7 && Acc.y < Screen.height/1.6f) //если тач в левой нижней части экрана
+				if(touchPosition.x < Screen.width/7 && touchPosition.y < Screen.height/1.6f) //если тач в левой нижней части экрана
 				{
 					// The 0.5 s cooldown also stops several touches in one frame from firing more
 					// than once.
