@@ -104,7 +104,7 @@ public class GameTests
 		Program.Run(0.5f);
 		Assert.InRange(hero.transform.position.x, 3.5f, 4.5f);
 		Assert.Equal(0, hero.transform.position.y, 3);
-		Program.Touch("jump_button", 0.02f);
+		Program.Touch("jump_button", Engine.Step);
 		Program.Run(0.2f);
 		Assert.True(hero.transform.position.y > 1);
 
@@ -142,8 +142,8 @@ public class GameTests
 	public void Hero_FiresBulletsThatKillMonsters()
 	{
 		GameObject hero = Map(20);
-		Program.Touch("fire_button", 0.02f);
-		Program.Touch("fire_button", 0.02f); // within the 0.5 s cooldown
+		Program.Touch("fire_button", Engine.Step);
+		Program.Touch("fire_button", Engine.Step); // within the 0.5 s cooldown
 		GameObject bullet = Named("Bullet").Single();
 		Assert.Same(hero.transform, bullet.transform.parent);
 
